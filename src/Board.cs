@@ -363,7 +363,7 @@ public class Board : MonoBehaviour
                 for (int j = 0; j < s.cardlist.Count; j++)
                 {
                     s.cardlist[j].pos = Vector3.zero;
-                    if (s.type == Stack.TYPE_PUT_RAW)
+                    if (s.type == Stack.STACK_RAW)
                     {
                         s.cardlist[j].pos.z = 10;
                     }
@@ -487,7 +487,7 @@ public class Board : MonoBehaviour
                     bool taken = false;
                     if (target_card.isLast()) 
                     {
-                        if (target_card.stack.type == Stack.TYPE_PUT_SUIT || target_card.stack.type == Stack.TYPE_PUT_DOWN)
+                        if (target_card.stack.type == Stack.STACK_SUIT || target_card.stack.type == Stack.STACK_DECK_FLIP)
                         {
                             target_card = target_card.stack.GetLast();
                             if (target_card)
@@ -501,7 +501,7 @@ public class Board : MonoBehaviour
                         }
                     }
 
-                    if (!taken && target_card.stack.type == Stack.TYPE_PUT_RAW)
+                    if (!taken && target_card.stack.type == Stack.STACK_RAW)
                     {
                         // A face-down card is only turned when it is the top card of its pile.
                         // Turning scores SCORE_FLIP and advances the flip combo.
@@ -620,7 +620,7 @@ public class Board : MonoBehaviour
         }
         
         hand.GetFirstDR().SetSfx(SFX_CARDLIFT_DOWN[Random.Range(0, SFX_CARDLIFT_DOWN.Length)]);
-        if (hand_origin_stack.type==Stack.TYPE_PUT_RAW || hand_origin_stack.type == Stack.TYPE_PUT_DOWN)
+        if (hand_origin_stack.type==Stack.STACK_RAW || hand_origin_stack.type == Stack.STACK_DECK_FLIP)
         {
             // Only a single card that is dropped back where it came from counts as a click. A
             // second click within the doubleclick window sends it to the first foundation that
@@ -682,7 +682,7 @@ public class Board : MonoBehaviour
             }
             if (hand_origin_stack!=target)
             {
-                if (target.type == Stack.TYPE_PUT_SUIT && (!tmpcard.suited))
+                if (target.type == Stack.STACK_SUIT && (!tmpcard.suited))
                 {
                     score += SCORE_PUT_SUIT;
                     StartCoroutine(ShowCardScore(SCORE_PUT_SUIT, target, SCORE_PUT_SUIT_WAIT));
@@ -693,7 +693,7 @@ public class Board : MonoBehaviour
                 // Moving a card from a TYPE_PUT_DOWN stack onto a tableau pile scores. Five such
                 // moves in a row, counted by speedrot_cnt and reset by flips, foundation plays and
                 // deck turns, launch award 5.
-                if (target.type == Stack.TYPE_PUT_RAW && hand_origin_stack.type == Stack.TYPE_PUT_DOWN)
+                if (target.type == Stack.STACK_RAW && hand_origin_stack.type == Stack.STACK_DECK_FLIP)
                 {
                     score += SCORE_PUT_RAW;
                     speedrot_cnt += 1;
@@ -779,12 +779,12 @@ public class Board : MonoBehaviour
                 }
                 if (quess != null)
                 {
-                    if (quess.type == Stack.TYPE_PUT_DOWN)
+                    if (quess.type == Stack.STACK_DECK_FLIP)
                     {
                         ReleaseCards(null);
                     }
                     else
-                    if (quess.type == Stack.TYPE_PUT_RAW)
+                    if (quess.type == Stack.STACK_RAW)
                     {
                         // An empty tableau pile only accepts a run that starts with a king.
                         if (quess.GetFirstDR() == null) //empty stack
@@ -818,7 +818,7 @@ public class Board : MonoBehaviour
                         }
                     }
                     else
-                    if (quess.type == Stack.TYPE_PUT_SUIT)
+                    if (quess.type == Stack.STACK_SUIT)
                     {
                         // Foundations take one card at a time, either an ace on an empty pile or
                         // the next value of the same color.
@@ -936,7 +936,7 @@ public class Board : MonoBehaviour
         }
         if (quess != null)
         {
-            if (quess.type == Stack.TYPE_PUT_RAW)
+            if (quess.type == Stack.STACK_RAW)
             {
                 quess.highlight = 0.25f;
             }

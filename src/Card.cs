@@ -27,6 +27,7 @@ public class Card : MonoBehaviour
     AudioClip sfx;
     public Vector3 rotZ;
     public Vector3 rotY;
+    public const int CARD_VALUE_ACE = 1, CARD_VALUE_2 = 2, CARD_VALUE_KING = 13;
     public readonly string[] values = "A,2,3,4,5,6,7,8,9,10,J,Q,K".Split(','),
         colors = "C,K,P,T".Split(',');
     Transform card_t;

@@ -67,7 +67,7 @@ public class SaveGame {
 					Stack s = b.allstacks[i];
 					for (int c=0; c < s.cardlist.Count; c++) {
 						s.cardlist[c].pos = Vector3.zero;
-						if (s.type == Deck.Style.Pad) s.cardlist[c].pos.z = 10;
+						if (s.type == Stack.STACK_RAW) s.cardlist[c].pos.z = 10;
 						else s.cardlist[c].pos.z = -10;
 						s.cardlist[c].pos.y =  10;
 						s.cardlist[c].rot = s.cardlist[c].trgrot;

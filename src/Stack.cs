@@ -153,7 +153,7 @@ public class Stack : MonoBehaviour {
 		}
 	}
 	
-	public void Add(Card in_card, float in_delay) {
+	public void Add(Card in_card, float in_delay = 0) {
 		in_card.delay = in_delay;
 		
 		if(type == STACK_DECK) {
@@ -190,7 +190,7 @@ public class Stack : MonoBehaviour {
 		cardlist.Add(in_card);
 	}
 	
-	public void Insert(Card in_card, float in_delay) {
+	public void Insert(Card in_card, float in_delay = 0) {
 		in_card.delay = in_delay;
 		if(type == STACK_HAND) {
 			in_card.inhand = true;

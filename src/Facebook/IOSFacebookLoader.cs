@@ -1,4 +1,4 @@
- using FB;
+ using static FB;
  
  namespace Facebook {
      public class IOSFacebookLoader : CompiledFacebookLoader {
