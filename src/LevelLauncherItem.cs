@@ -83,4 +83,11 @@ public class LevelLauncherItem : MonoBehaviour {
 	void Update () {
 		UpdateView();
 	}
+
+	// The level button's target: its code is the next deal, in this world's game scene.
+	void PlayLevel(string code) {
+		PlayerPrefs.SetString("LevelCode", code);
+		SaveGame.SetCampaignLevelIdx(idx);
+		Loading.LoadScene_static(Application.loadedLevelName.Replace("adventures", "game_screen"));
+	}
 }

@@ -24,6 +24,8 @@ public class Loading : MonoBehaviour {
         fading = true;
         target_scene = null;
 
+        // Every level's code and star limits are stored once, before any scene reads a level.
+        if (!PlayerPrefs.HasKey("forest_level_1_code")) StarManager.SetStarRanges();
         StarManager.GetAllStarnum();
     }
 

@@ -69,8 +69,8 @@ public class MapMenuCamera : MonoBehaviour {
 
     public void Play()
     {
-        // Starts the fade-out directly; Update loads the world once the fade finishes.
-        Loading.state = 1;
+        // Fades out to the shown world's game scene; Loading stores its level select as the way back.
+        Loading.LoadScene_static(new string[] { "game_screen_forest", "game_screen_dragon", "game_screen_aztec" }[levelpos]);
         play = true;
     }
 
@@ -139,7 +139,7 @@ public class MapMenuCamera : MonoBehaviour {
             }
             if (levelpos == 2)
             {
-                Application.LoadLevel("game_screen");
+                Application.LoadLevel("game_screen_aztec");
             }
         }
 	}

@@ -56,7 +56,12 @@ namespace UnityEngine
 	public class ParticleSystem : Component { public bool enableEmission; }
 
 	public class AudioClip : Object { }
-	public class AnimationClip : Object { public float length; }
+	/// <summary>A clip's only curves here are the objects it shows and hides when it plays (IsActive curves).</summary>
+	public class AnimationClip : Object
+	{
+		public float length;
+		public List<GameObject> shows = new List<GameObject>(), hides = new List<GameObject>();
+	}
 	public class GUISkin : Object { }
 	public class Texture : Object { }
 	public enum TextureFormat { RGB24 }
@@ -84,7 +89,7 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip shot, float volumeScale = 1) { }
 	}
 
-	public class AnimationState { public string name; public float time, speed = 1, length; internal bool playing; }
+	public class AnimationState { public string name; public float time, speed = 1, length; internal bool playing, applied; internal AnimationClip clip; }
 
 	/// <summary>Clips run for their length (nothing moves): isPlaying until then, time and speed as set.</summary>
 	public class Animation : Behaviour
@@ -93,7 +98,7 @@ namespace UnityEngine
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
 		public AnimationState this[string name] { get { states.TryGetValue(name, out var s); return s; } }
-		public void AddClip(AnimationClip c, string name) { states[name] = new AnimationState { name = name, length = c.length }; if (clip == null) clip = c; }
+		public void AddClip(AnimationClip c, string name) { states[name] = new AnimationState { name = name, length = c.length, clip = c }; if (clip == null) clip = c; }
 		public bool isPlaying { get { foreach (var s in states.Values) if (s.playing) return true; return false; } }
 
 		public bool Play() { return clip != null && Play(clip.name); }
@@ -103,6 +108,7 @@ namespace UnityEngine
 			if (state == null) { Debug.LogWarning("The animation state " + name + " could not be played because it couldn't be found!"); return false; }
 			foreach (var s in states.Values) s.playing = false;
 			state.playing = true;
+			state.applied = false;
 			return true;
 		}
 		public void CrossFade(string name, float fadeLength) { Play(name); }
@@ -116,6 +122,12 @@ namespace UnityEngine
 			foreach (var s in states.Values)
 			{
 				if (!s.playing) continue;
+				if (!s.applied)
+				{
+					s.applied = true;
+					foreach (var go in s.clip.hides) go.SetActive(false);
+					foreach (var go in s.clip.shows) go.SetActive(true);
+				}
 				s.time += dt * s.speed;
 				if (s.time > s.length || s.time < 0) { s.playing = false; s.time = 0; }
 			}
@@ -124,7 +136,7 @@ namespace UnityEngine
 		internal void CloneStates()
 		{
 			var copy = new Dictionary<string, AnimationState>();
-			foreach (var s in states) copy[s.Key] = new AnimationState { name = s.Value.name, length = s.Value.length, speed = s.Value.speed };
+			foreach (var s in states) copy[s.Key] = new AnimationState { name = s.Value.name, length = s.Value.length, speed = s.Value.speed, clip = s.Value.clip };
 			states = copy;
 		}
 	}

@@ -45,6 +45,8 @@ namespace UnityEngine
 			try { sceneBuilder(scene); } finally { building = false; }
 			foreach (var go in objects.GetRange(first, objects.Count - first).ToArray())
 				if (go.transform.parent == null && go.activeInHierarchy) Wake(go);
+			foreach (var o in destroyQueue.ToArray()) DestroyNow(o);
+			destroyQueue.Clear();
 		}
 
 		/// <summary>Destroys everything, kept objects too, and clears the stored preferences (tests).</summary>
@@ -86,6 +88,9 @@ namespace UnityEngine
 			foreach (var b in Behaviours()) Call(b, "OnApplicationQuit");
 			PlayerPrefs.Save();
 		}
+
+		/// <summary>Takes an object out of the scene: an asset (prefab) that Instantiate copies.</summary>
+		public static void MakeAsset(GameObject go) { go.isAsset = true; objects.Remove(go); }
 
 		internal static void RequestLevel(string scene) { pendingLevel = scene; }
 
