@@ -71,7 +71,8 @@ namespace UnityEngine
 				foreach (var b in Behaviours()) if (!b.started) { b.started = any = true; Call(b, "Start"); }
 			}
 			foreach (var b in Behaviours()) Call(b, "Update");
-			foreach (var c in components.ToArray()) if (c is Animation a && a.gameObject.activeInHierarchy) a.Tick(Time.deltaTime);
+			foreach (var c in components.ToArray())
+				if (c is Animation a) { if (a.gameObject.activeInHierarchy) a.Tick(Time.deltaTime); else a.Stop(); }
 			RunRoutines(false);
 			foreach (var b in Behaviours()) Call(b, "OnGUI");
 			RunRoutines(true);
