@@ -120,6 +120,8 @@ public static class Host
 	{
 		var sb = new StringBuilder("scene: " + Application.loadedLevelName + "\n");
 		var objects = Engine.SceneObjects.Where(go => go.activeInHierarchy).ToList();
+		AudioSource music = Camera.main != null ? Camera.main.audio : null;
+		if (music != null && music.isPlaying) sb.Append("music: " + music.clip.name + "\n");
 		foreach (var go in objects)
 		{
 			Stack s = go.GetComponent<Stack>();

@@ -289,8 +289,7 @@ public class FacebookManager : UnityEngine.MonoBehaviour {
 		{
 			if (next_action != "") return;
 			trylogin = true;
-			// Only the action name is queued, and Update only acts on "ShareScreen", so the queued
-			// invite is cleared without being shown.
+			// Only the action name is queued; Update shows the friend selector once logged in.
 			next_action = "InviteFriend";
 			return;
 		}
@@ -410,6 +409,7 @@ public class FacebookManager : UnityEngine.MonoBehaviour {
 						ShareScreen(next_shareobj,next_sharemsg);
 						next_action = "";
 					}
+					if (next_action == "InviteFriend") InviteFriends();
 					
 					next_action = "";
 				}

@@ -86,6 +86,7 @@ public class LevelLauncherItem : MonoBehaviour {
 
 	// The level button's target: its code is the next deal, in this world's game scene.
 	void PlayLevel(string code) {
+		SaveGame.RemoveContinue(SaveGame.GetGameMode());
 		PlayerPrefs.SetString("LevelCode", code);
 		SaveGame.SetCampaignLevelIdx(idx);
 		Loading.LoadScene_static(Application.loadedLevelName.Replace("adventures", "game_screen"));

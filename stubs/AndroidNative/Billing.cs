@@ -1,6 +1,7 @@
 // Stand-in for the phone plug-in's billing (Google Play in-app purchases). It answers unpaid: setup
 // and product details succeed with an empty inventory, and a purchase fails. Only a test's own call
-// to MarkPaid makes the store sell a product. Answers come on the next frame, as the store's do.
+// to MarkPaid puts a product on the account: then it is owned, and buying it succeeds. Answers come
+// on the next frame, as the store's do.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -18,7 +19,7 @@ public class BillingResult
 
 public class AndroidInventory
 {
-	internal readonly HashSet<string> owned = new HashSet<string>();
+	internal static HashSet<string> owned = new HashSet<string>();
 	internal readonly Dictionary<string, GoogleProductTemplate> details = new Dictionary<string, GoogleProductTemplate>();
 	public bool IsProductPurchased(string sku) { return owned.Contains(sku); }
 	public GoogleProductTemplate GetProductDetails(string sku) { details.TryGetValue(sku, out var d); return d; }
@@ -37,13 +38,12 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 	public static event Action<BillingResult> ActionBillingSetupFinished = delegate { };
 	public static event Action<BillingResult> ActionRetrieveProducsFinished = delegate { };
 
-	static readonly HashSet<string> paid = new HashSet<string>();
 	public AndroidInventory inventory = new AndroidInventory();
 	readonly List<string> products = new List<string>();
 	readonly List<Action> answers = new List<Action>();
 
-	/// <summary>For tests only: the store sells this product from now on.</summary>
-	public static void MarkPaid(string sku) { paid.Add(sku); }
+	/// <summary>For tests only: the account has paid for this product.</summary>
+	public static void MarkPaid(string sku) { AndroidInventory.owned.Add(sku); }
 
 	public void AddProduct(string sku) { products.Add(sku); }
 	public void LoadStore(string key) { answers.Add(() => ActionBillingSetupFinished(new BillingResult(true))); }
@@ -56,15 +56,14 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 
 	public void Purchase(string sku)
 	{
-		bool success = paid.Remove(sku);
+		bool success = inventory.IsProductPurchased(sku);
 		Console.WriteLine("Store: purchase " + sku + (success ? " paid" : " not paid"));
-		if (success) inventory.owned.Add(sku);
 		answers.Add(() => ActionProductPurchased(new BillingResult(success, sku)));
 	}
 
 	public void Consume(string sku)
 	{
-		bool success = inventory.owned.Remove(sku);
+		bool success = AndroidInventory.owned.Remove(sku);
 		answers.Add(() => ActionProductConsumed(new BillingResult(success, sku)));
 	}
 
