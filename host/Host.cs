@@ -59,14 +59,19 @@ public static class Host
 		return "";
 	}
 
+	/// <summary>The held cards follow the finger for a third of a second before it lifts over TARGET.</summary>
 	public static string Drag(string name, string target)
 	{
 		Vector3? from = PointOn(name);
 		if (from == null) return name + " can't be tapped\n";
 		Press(from.Value, true);
-		Vector3? to = PointOn(target);
-		if (to == null) { Press(from.Value, false); return target + " can't be reached\n"; }
-		Press(to.Value, true);
+		Vector3? to = null;
+		for (int i = 0; i < 10; i++)
+		{
+			to = PointOn(target);
+			if (to == null) { Press(from.Value, false); return target + " can't be reached\n"; }
+			Press(to.Value, true);
+		}
 		Press(to.Value, false);
 		return "";
 	}

@@ -278,11 +278,11 @@ public static class Scenes
 		var awards = Add<Awards>(hud);
 		Add<AudioSource>(hud);
 		Add<Aligner>(hud);
-		h.btn_TopHide = Button("btn_top_hide", hud.transform, null, "");
-		h.btn_TopShow = Button("btn_top_show", hud.transform, null, "");
+		var gui = h.gui_root = Obj("gui_root", hud.transform);
+		h.btn_TopHide = Shows(Button("btn_top_hide", hud.transform, null, ""), new GameObject[0], gui);
+		h.btn_TopShow = Shows(Button("btn_top_show", hud.transform, null, ""), new[] { gui });
 		h.btn_TopPauseHide = Button("btn_top_pause_hide", hud.transform, null, "");
 		h.btn_TopPauseShow = Button("btn_top_pause_show", hud.transform, null, "");
-		var gui = h.gui_root = Obj("gui_root", hud.transform);
 		TextMesh Hud(string name) { return Text(name, gui.transform, ""); }
 		h.txt_moves = Hud("txt_moves"); h.txt_moves_shadow = Hud("txt_moves_shadow");
 		h.txt_score = Hud("txt_score"); h.txt_score_shadow = Hud("txt_score_shadow");

@@ -18,8 +18,8 @@ namespace UnityEngine
 		internal static List<Object> destroyQueue = new List<Object>();
 		internal static bool building;
 		static string pendingLevel;
-		static readonly List<Routine> routines = new List<Routine>();
-		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+		static List<Routine> routines = new List<Routine>();
+		static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
 		public static string[] scenes = new string[0];
 		public static Action<string> sceneBuilder;
@@ -210,7 +210,7 @@ namespace UnityEngine
 			}
 		}
 
-		static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+		static MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
 		internal static GameObject Clone(GameObject src, Transform parent, Dictionary<object, object> map)
 		{
@@ -293,7 +293,7 @@ namespace UnityEngine
 	{
 		public static float deltaTime, unscaledDeltaTime, time, timeScale = 1;
 		public static int frameCount;
-		static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		static System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 	}
 
