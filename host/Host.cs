@@ -139,12 +139,16 @@ public static class Host
 			var won = names.Where((n, i) => Board.instance.awards.activated[i] > 0).ToArray();
 			if (won.Length > 0) sb.Append("awards: " + string.Join(", ", won) + "\n");
 		}
-		foreach (var go in objects)
+		var texts = objects.Where(go =>
 		{
 			TextMesh t = go.GetComponent<TextMesh>();
 			Renderer r = go.GetComponent<Renderer>();
-			if (t != null && t.text.Length > 0 && (r == null || r.enabled) && !go.name.EndsWith("_shadow"))
-				sb.Append("  " + go.name + ": " + t.text.Replace("\n", " / ") + "\n");
+			return t != null && t.text.Length > 0 && (r == null || r.enabled) && !go.name.EndsWith("_shadow");
+		}).ToList();
+		foreach (var go in texts)
+		{
+			bool twin = objects.Count(other => other.name == go.name) > 1 && go.transform.parent != null;
+			sb.Append("  " + (twin ? go.transform.parent.name + "/" : "") + go.name + ": " + go.GetComponent<TextMesh>().text.Replace("\n", " / ") + "\n");
 		}
 		var buttons = objects.Where(go =>
 		{

@@ -215,8 +215,10 @@ public static class Scenes
 			var b = Button("level_" + i, null, null, "PlayLevel");
 			b.targetObject = b.gameObject;
 			Add<LevelLauncherItem>(b.gameObject);
-			foreach (string child in new[] { "star_1", "star_2", "star_3" }) Add<Renderer>(Obj(child, b.transform));
-			Box(Obj("lock", b.transform, 0, 0.5f, 0), 1, 0.5f);
+			foreach (string child in new[] { "star_1", "star_2", "star_3" }) Add<Renderer>(Text(child, b.transform, "*").gameObject);
+			var lockSign = Text("lock", b.transform, "locked").gameObject;
+			lockSign.transform.localPosition = new Vector3(0, 0.5f, 0);
+			Box(lockSign, 1, 0.5f);
 		}
 		Button("btn_back", null, loading, "LoadScene", "map_screen");
 	}
