@@ -690,7 +690,7 @@ public class Board : MonoBehaviour
                     tmpcard.SetSfx(SFX_FLIP[Random.Range(0, SFX_FLIP.Length)]);
                 }
 
-                // Moving a card from a TYPE_PUT_DOWN stack onto a tableau pile scores. Five such
+                // Moving a card from the waste (STACK_DECK_FLIP) onto a tableau pile scores. Five such
                 // moves in a row, counted by speedrot_cnt and reset by flips, foundation plays and
                 // deck turns, launch award 5.
                 if (target.type == Stack.STACK_RAW && hand_origin_stack.type == Stack.STACK_DECK_FLIP)
