@@ -256,7 +256,7 @@ namespace UnityEngine
 	public class WaitForSeconds { public float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 	public sealed class WaitForEndOfFrame { }
 
-	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
+	public enum RuntimePlatform { LinuxPlayer, Android }
 	public enum SystemLanguage { English, Spanish, German, Chinese, French, Japanese, Portuguese, Russian, Italian, Unknown }
 
 	public static class Application
