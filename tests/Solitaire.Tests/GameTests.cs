@@ -144,6 +144,13 @@ public class GameTests : Playing
 		Tap("btn_hint");
 		Wait(0.6f);
 		Assert.Equal(1, PlayerPrefsM.hint);
+
+		Tap("stack_deck");
+		PlayerPrefsM.SetInt("hint", 0);
+		Tap("btn_hint");
+		Wait(1);
+		Assert.True(board.pause);
+		Assert.True(Shown("shop_popup"));
 	}
 
 	/// <summary>Everything on the foundations but the kings, which lie face up on the tableau.</summary>
