@@ -120,6 +120,9 @@ public static class Host
 		return cam.WorldToScreenPoint(c);
 	}
 
+	/// <summary>A pile's cards bottom to top, face-down ones as ##.</summary>
+	public static string Pile(Stack s) { return string.Join(" ", s.cardlist.Select(k => k.flip ? "##" : k.name)); }
+
 	/// <summary>The renderer's stand-in: the scene, the piles, every visible text and the buttons that can be tapped.</summary>
 	public static string Look()
 	{
@@ -131,7 +134,7 @@ public static class Host
 		{
 			Stack s = go.GetComponent<Stack>();
 			if (s != null && s.cardlist != null && (s.type != Stack.STACK_HAND || s.GetSize() > 0))
-				sb.Append(go.name + ":" + string.Concat(s.cardlist.Select(k => " " + (k.flip ? "##" : k.name))) + "\n");
+				sb.Append((go.name + ": " + Pile(s)).TrimEnd() + "\n");
 		}
 		if (Board.instance != null && Board.instance.awards != null)
 		{

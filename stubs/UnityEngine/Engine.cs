@@ -45,6 +45,11 @@ namespace UnityEngine
 			try { sceneBuilder(scene); } finally { building = false; }
 			foreach (var go in objects.GetRange(first, objects.Count - first).ToArray())
 				if (go.transform.parent == null && go.activeInHierarchy) Wake(go);
+			FlushDestroyed();
+		}
+
+		static void FlushDestroyed()
+		{
 			foreach (var o in destroyQueue.ToArray()) DestroyNow(o);
 			destroyQueue.Clear();
 		}
@@ -78,8 +83,7 @@ namespace UnityEngine
 			RunRoutines(true);
 			prevPointerDown = pointerDown;
 			prevKeys = new HashSet<KeyCode>(keys);
-			foreach (var o in destroyQueue.ToArray()) DestroyNow(o);
-			destroyQueue.Clear();
+			FlushDestroyed();
 			if (pendingLevel != null) { string s = pendingLevel; pendingLevel = null; LoadNow(s); }
 		}
 
@@ -147,19 +151,18 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal static bool Step(IEnumerator e, MonoBehaviour owner = null, Routine r = null)
+		/// <summary>Runs a coroutine to its next yield; a new one is kept with its owner until it ends.</summary>
+		internal static bool Step(IEnumerator e, MonoBehaviour owner, Routine r = null)
 		{
 			bool more;
 			try { more = e.MoveNext(); }
 			catch (Exception ex) { errors++; Debug.LogError(ex.ToString()); return false; }
 			if (!more) return false;
-			if (r == null) { r = new Routine { owner = owner, e = e }; if (owner != null) routines.Add(r); }
+			if (r == null) routines.Add(r = new Routine { owner = owner, e = e });
 			r.frame = Time.frameCount;
 			if (e.Current is WaitForSeconds w) r.until = Time.time + w.seconds;
 			return true;
 		}
-
-		internal static void StartRoutine(MonoBehaviour owner, IEnumerator e) { Step(e, owner); }
 
 		static void RunRoutines(bool endOfFrame)
 		{

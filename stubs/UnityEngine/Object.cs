@@ -63,7 +63,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			Engine.StartRoutine(this, routine);
+			Engine.Step(routine, this);
 			return null;
 		}
 	}

@@ -52,11 +52,7 @@ public abstract class Playing : IDisposable
 		Assert.Equal(Board.GS_GAME, board.state);
 	}
 
-	/// <summary>A pile as look prints it: cards bottom to top, face-down as ##.</summary>
-	protected static string Pile(string name)
-	{
-		return string.Join(" ", Find<Stack>(name).cardlist.Select(c => c.flip ? "##" : c.name));
-	}
+	protected static string Pile(string name) { return Host.Pile(Find<Stack>(name)); }
 
 	/// <summary>Lays out a position with the game's own Undo: one string a pile, in the board's order
 	/// (deck, waste, tableau 1-7, foundations 1-4); # marks a face-down card. Cards left out are taken off the table.</summary>
