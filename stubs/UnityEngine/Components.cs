@@ -56,11 +56,14 @@ namespace UnityEngine
 	public class ParticleSystem : Component { public bool enableEmission; }
 
 	public class AudioClip : Object { }
-	/// <summary>A clip's only curves here are the objects it shows and hides when it plays (IsActive curves).</summary>
+	/// <summary>A clip's only curves here are the objects it shows and hides when it plays (IsActive curves)
+	/// and one object it moves from one local position to another over its length.</summary>
 	public class AnimationClip : Object
 	{
 		public float length;
 		public List<GameObject> shows = new List<GameObject>(), hides = new List<GameObject>();
+		public Transform moves;
+		public Vector3 from, to;
 	}
 	public class GUISkin : Object { }
 	public class Texture : Object { }
@@ -91,7 +94,7 @@ namespace UnityEngine
 
 	public class AnimationState { public string name; public float time, speed = 1, length; internal bool playing, applied; internal AnimationClip clip; }
 
-	/// <summary>Clips run for their length (nothing moves): isPlaying until then, time and speed as set.</summary>
+	/// <summary>Clips run for their length, backwards at a negative speed: isPlaying until then, time and speed as set.</summary>
 	public class Animation : Behaviour
 	{
 		public AnimationClip clip;
@@ -129,6 +132,7 @@ namespace UnityEngine
 					foreach (var go in s.clip.shows) go.SetActive(true);
 				}
 				s.time += dt * s.speed;
+				if (s.clip.moves != null) s.clip.moves.localPosition = s.clip.from + (s.clip.to - s.clip.from) * Math.Max(0, Math.Min(1, s.time / s.length));
 				if (s.time > s.length || s.time < 0) { s.playing = false; s.time = 0; }
 			}
 		}
