@@ -42,6 +42,14 @@ public static class Scenes
 		return clip;
 	}
 
+	static AnimationClip Move(AnimationClip clip, GameObject go, Vector3 from, Vector3 to)
+	{
+		clip.moves = go.transform;
+		clip.from = from;
+		clip.to = to;
+		return clip;
+	}
+
 	static BoxCollider Box(GameObject go, float sx, float sz)
 	{
 		Add<Renderer>(go);
@@ -169,8 +177,13 @@ public static class Scenes
 		var exitPanel = Obj("exit_panel", exit.transform, 0, -1, 0);
 		Text("exit_question", exitPanel.transform, "Quit the game?");
 		Button("btn_exit_yes", exitPanel.transform, exit, "Exit");
-		Shows(Button("btn_exit_no", exitPanel.transform, exit, "Close"), new GameObject[0], exitPanel);
+		// The panel slides up to y 0 to open, and the popup's own clip slides it back and hides it.
+		var no = Button("btn_exit_no", exitPanel.transform, exit, "Close");
+		var close = Move(Clip(exit, "exit_close", 0.3f), exitPanel, Vector3.zero, new Vector3(0, -1, 0));
+		close.hides.Add(exitPanel);
+		no.multiAnim = new[] { new MenuButton.AnimationStarter { model = exit, anims = new[] { new MenuButton.selfAnimationStarter { anim = close } } } };
 		mm.popup_exit = Shows(Button("btn_exit_popup", main.transform, null, ""), new[] { exitPanel });
+		Move(mm.popup_exit.clipPush, exitPanel, new Vector3(0, -1, 0), Vector3.zero);
 		exitPanel.SetActive(false);
 
 		Shop(null);
@@ -190,22 +203,37 @@ public static class Scenes
 		Add<MenuPurchaseRestore>(Obj("purchase_restore"));
 	}
 
+	/// <summary>The worlds lie side by side; the camera's clips move it from one to the next, and the map's buttons and texts ride with it.</summary>
 	static void Map()
 	{
-		var mc = Add<MapMenuCamera>(camera.gameObject);
-		mc.anims = new[] { Clip(camera.gameObject, "map_forest_dragon", 1), Clip(camera.gameObject, "map_dragon_aztec", 1), Clip(camera.gameObject, "map_aztec_forest", 1) };
-		var map = Obj("map_menu");
+		var cam = camera.gameObject;
+		Vector3 World(int i) { return new Vector3(40 * i, 0, 0); }
+		Vector3 at = cam.transform.position;
+		var mc = Add<MapMenuCamera>(cam);
+		mc.anims = new[] {
+			Move(Clip(cam, "map_forest_dragon", 1), cam, at, at + World(1)),
+			Move(Clip(cam, "map_dragon_aztec", 1), cam, at + World(1), at + World(2)),
+			Move(Clip(cam, "map_aztec_forest", 1), cam, at + World(2), at) };
+		var map = Obj("map_menu", cam.transform);
 		var mm = Add<MapMenu>(map);
 		mm.btn_back = Button("btn_back", map.transform, loading, "LoadScene", "menu");
-		Button("btn_left", map.transform, camera.gameObject, "ArrowLeft");
-		Button("btn_right", map.transform, camera.gameObject, "ArrowRight");
-		Button("btn_play", map.transform, camera.gameObject, "Play");
+		Button("btn_left", map.transform, cam, "ArrowLeft");
+		Button("btn_right", map.transform, cam, "ArrowRight");
+		var play = Button("btn_play", map.transform, cam, "Play");
 		mm.txt_score = Text("txt_world_score", map.transform, "").transform;
 		mm.txt_stars = Text("txt_world_stars", map.transform, "").transform;
 		mm.txt_medals = Text("txt_world_medals", map.transform, "").transform;
-		mm.lock_Forest = Text("lock_forest", map.transform, "forest locked").gameObject;
-		mm.lock_Dragon = Text("lock_dragon", map.transform, "dragon locked").gameObject;
-		mm.lock_Aztec = Text("lock_aztec", map.transform, "aztec locked").gameObject;
+		// A world's lock lies over where btn_play passes at that world, nearer the camera, so it takes the tap.
+		GameObject Lock(string world, int i)
+		{
+			var sign = Text("lock_" + world, null, world + " locked").gameObject;
+			sign.transform.position = play.transform.position + World(i) + new Vector3(0, 1, 0);
+			Box(sign, 2.2f, 1.1f);
+			return sign;
+		}
+		mm.lock_Forest = Lock("forest", 0);
+		mm.lock_Dragon = Lock("dragon", 1);
+		mm.lock_Aztec = Lock("aztec", 2);
 	}
 
 	static void Adventures()

@@ -59,6 +59,17 @@ public class MenuTests : Playing
 	}
 
 	[Fact]
+	public void MapPlayOnALockedWorldStaysOnTheMap()
+	{
+		Start("map_screen");
+		Tap("btn_right");
+		Wait(2);
+		Tap("btn_play");
+		Wait(3);
+		Assert.Equal("map_screen", Scene);
+	}
+
+	[Fact]
 	public void LevelSelectShowsStarsAndLocksAndNextLevelFollows()
 	{
 		SaveGame.SetCampaignLevelScore("forest", 1, 7000);
@@ -197,10 +208,15 @@ public class MenuTests : Playing
 		Key("Escape");
 		Wait(2);
 		Assert.Equal("menu", Scene);
-		Tap("btn_exit_popup");
+		Key("Escape");
 		Wait(1);
-		Tap("btn_exit_yes");
+		Tap("btn_exit_no");
 		Wait(1);
+		Assert.False(Shown("exit_question"));
+		Key("Escape");
+		Wait(1);
+		Assert.False(Engine.quit);
+		Key("Escape");
 		Assert.True(Engine.quit);
 	}
 
