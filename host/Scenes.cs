@@ -201,6 +201,7 @@ public static class Scenes
 		var pc = Add<PopConnecting>(Obj("pop_connecting"));
 		pc.popup_connecting = Text("popup_connecting", pc.transform, "Connecting...").gameObject;
 		Add<MenuPurchaseRestore>(Obj("purchase_restore"));
+		Clip(Add<autoplayer>(Obj("autoplayer")).gameObject, "idle", 1);
 	}
 
 	/// <summary>The worlds lie side by side; the camera's clips move it from one to the next, and the map's buttons and texts ride with it.</summary>
