@@ -640,6 +640,7 @@ public class Board : MonoBehaviour
                             place_found = true;
                             speedrot_cnt = 0;
                             target = suitstacks[i];
+                            moves += 1;
                             // Setting i past the end stops the search at the first matching
                             // foundation.
                             i = suitstacks.Count;
@@ -1007,9 +1008,8 @@ public class Board : MonoBehaviour
                         }
                         Random.seed = (int)(Time.realtimeSinceStartup * 100000);
 
-                        // An invalid six-character code decodes to -1, and that -1 then becomes
-                        // both the seed and the value passed to EncodeLevelId.
-                        if (PlayerPrefs.GetString("LevelCode") != null && PlayerPrefs.GetString("LevelCode").Length == 6)
+                        // A stored code that does not decode (-1) is passed over like no code.
+                        if (PlayerPrefs.GetString("LevelCode") != null && DecodeLevelId(PlayerPrefs.GetString("LevelCode")) >= 0)
                         {
                             Debug.Log("Wake from levelcode: " + PlayerPrefs.GetString("LevelCode"));
                             LevelCode = DecodeLevelId(PlayerPrefs.GetString("LevelCode"));

@@ -26,6 +26,10 @@ public class GameTests : Playing
 		PlayerPrefs.SetString("LevelCode", "ph3n20");
 		Deal();
 		Assert.Equal(first, Table());
+
+		PlayerPrefs.SetString("LevelCode", "ph3n2a");
+		Deal();
+		Assert.Equal(6, board.EncodeLevelId(board.LevelCode).Length);
 	}
 
 	[Fact]
