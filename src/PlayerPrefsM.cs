@@ -47,7 +47,7 @@ public class PlayerPrefsM : MonoBehaviour {
 		else if (prefs == "removead") removead = val;
 		else if (prefs == "undo") undo = val;
 		else if (prefs == "hint") hint = val;
-		else if (prefs == "klondike1") { val = 1-val; klondike3 = val; }
+		else if (prefs == "klondike1") { val = 1-val; klondike3 = val; prefs = "klondike3"; }
 		else if (prefs == "klondike3") klondike3 = val;
 		else if (prefs == "game_mode") game_mode = val;
 		else if (prefs == "stop_gamecenter") stop_gamecenter = val;

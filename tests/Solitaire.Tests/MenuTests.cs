@@ -110,6 +110,9 @@ public class MenuTests : Playing
 		Assert.DoesNotContain("klondike1 on", look);
 		Assert.Equal(1, Find<AudioSource>("menu_sfx").volume);
 		Assert.Equal(1, PlayerPrefsM.klondike3);
+		PlayerPrefsM.SetInt("klondike1", 1);
+		Start("menu");
+		Assert.Equal(0, PlayerPrefsM.klondike3);
 		Tap("toggle_music");
 		Tap("toggle_sound");
 		Wait(1);
