@@ -137,6 +137,7 @@ public class topHud : MonoBehaviour {
 	
 	private int prevstate;
 	private bool prevpause = false;
+	private bool prevfading = false;
 	void Update () {
 		// Back press pauses only during play (state 3) and when not already paused.
 		if (!Board.instance.pause)
@@ -144,8 +145,8 @@ public class topHud : MonoBehaviour {
 				if (Board.instance.state == 3)
 					btn_Pause.Push();
 		
-		// Show/hide runs only on a change of state or pause, not every frame.
-		if ((prevstate != Board.instance.state) || (Board.instance.pause != prevpause))
+		// Show/hide runs only on a change of state, pause or fade, not every frame.
+		if ((prevstate != Board.instance.state) || (Board.instance.pause != prevpause) || (Loading.fading != prevfading))
 		{
 			// State 3 is treated as playing; the bar stays hidden during fades.
 			if ((Board.instance.state == 3) && hided && !Board.instance.pause && !Loading.fading)
@@ -159,6 +160,7 @@ public class topHud : MonoBehaviour {
 			}
 			prevpause = Board.instance.pause;
 			prevstate = Board.instance.state;
+			prevfading = Loading.fading;
 		}
        	if (string.Empty+moves != txt_moves.text)
        		txt_moves.text = string.Empty+moves;
