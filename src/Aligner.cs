@@ -41,11 +41,12 @@ public class Aligner : MonoBehaviour
 
             Vector3 screenmin = Vector3.zero;
             Vector3 screenmax = Vector3.one;
-            screenmin.z = thispos.z;
-            screenmax.z = thispos.z;
+            screenmin.z = align_camera.WorldToScreenPoint(thispos).z;
+            screenmax.z = screenmin.z;
 
             // Viewport (0,0) is the bottom-left corner and (1,1) the top-right, taken at this
-            // object's own z, so min and max are the world-space screen edges at that depth.
+            // object's distance from the camera, so min and max are the world-space screen edges
+            // at that depth.
             posmin = align_camera.ViewportToWorldPoint(screenmin);
             posmax = align_camera.ViewportToWorldPoint(screenmax);
             if (horizontal_align == ALIGNS_H.LEFT)
