@@ -229,7 +229,7 @@ public class Card : MonoBehaviour
             pos.z += (trgpos.z - pos.z) * f;
         }
 
-        if (doubleclick == 0)
+        if (doubleclick <= 0)
         {
             // When a card's whole-number x changes outside stack type 1, the board delay drops to
             // 0.1 seconds.

@@ -107,6 +107,7 @@ public class Congratulations : MonoBehaviour
         score = 0;
         timer = 0;
 		clock = 0 ;
+        gohighscore = false;
 
 		btn_main.renderer.enabled=false ;
 		btn_main.disabled=true;
@@ -177,7 +178,7 @@ public class Congratulations : MonoBehaviour
             // = 4.1 seconds.
             scorespin_time = timespin_time + star_time_distance * 3 + award_time_distance * awardcount ;
 
-            AudioSource source = this.gameObject.AddComponent<AudioSource>();
+            AudioSource source = audio != null ? audio : this.gameObject.AddComponent<AudioSource>();
             source.playOnAwake = false;
 
             StartCoroutine(coBeeper());

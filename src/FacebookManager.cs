@@ -190,6 +190,7 @@ public class FacebookManager : UnityEngine.MonoBehaviour {
 		
 		// JPEG quality 80 keeps the upload small; the message goes with it as the photo caption.
 		byte[] screenshot = tex.EncodeToJPG(80);
+		Destroy(tex);
 		
 		WWWForm wwwForm = new WWWForm();
 		wwwForm.AddBinaryData("image", screenshot, "score.jpg");

@@ -210,9 +210,9 @@ public class GooglePlayCenter : MonoBehaviour {
 	public void AddAchivment(string id)
 	{
 		if (!isLoggedIn()) return;
-		// Hidden achievements are revealed before unlocking. GetAchievement is not null-checked
-		// here.
-		if (GooglePlayManager.instance.GetAchievement(id).state == GPAchievementState.STATE_HIDDEN)
+		// Hidden achievements are revealed before unlocking; one not loaded (null) is unlocked as is.
+		GPAchievement a = GooglePlayManager.instance.GetAchievement(id);
+		if (a != null && a.state == GPAchievementState.STATE_HIDDEN)
 		{
 			RevealAchivment(id);
 		}
@@ -252,7 +252,8 @@ public class GooglePlayCenter : MonoBehaviour {
 		if (!isLoggedIn()) return;
 		string id = TextManager.instance.GetLoc("@"+name);
 		Debug.Log("Increase Achivement: " + name + id +" -> "+num);
-		if (GooglePlayManager.instance.GetAchievement(id).state == GPAchievementState.STATE_HIDDEN)
+		GPAchievement a = GooglePlayManager.instance.GetAchievement(id);
+		if (a != null && a.state == GPAchievementState.STATE_HIDDEN)
 		{
 			RevealAchivment(id);
 		}

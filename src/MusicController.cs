@@ -15,8 +15,8 @@ public class MusicController : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// Restarts only if a clip is already assigned, and then always plays music, replacing any
-		// clip SwitchMusic set.
+		// Restarts only if a clip is already assigned, and then plays music, the clip SwitchMusic
+		// set last.
 		if (PlayerPrefsM.music > 0 && !audio.isPlaying && audio.clip != null) {
 			audio.clip = music;
 			audio.Play();
@@ -32,6 +32,7 @@ public class MusicController : MonoBehaviour {
 			if (n == null)
 			audio.Stop();
 			audio.clip = n;
+			music = n;
 			if (PlayerPrefsM.music != 0 && audio.clip != null)
 				audio.Play();
 		}
