@@ -727,7 +727,7 @@ public class Board : MonoBehaviour
             Card target_card;
             Stack target_stack;
             Ray ray;
-            Stack quess = null;
+            Stack guess = null;
             RaycastHit[] hitArr;
             RaycastHit bestHit;
             float currentDist;
@@ -770,29 +770,29 @@ public class Board : MonoBehaviour
                     }
                     else
                     {
-                        quess = target_card.stack;
+                        guess = target_card.stack;
                     }
                 }
 
                 if (target_stack)
                 {
-                    quess = target_stack;
+                    guess = target_stack;
                 }
-                if (quess != null)
+                if (guess != null)
                 {
-                    if (quess.type == Stack.STACK_DECK_FLIP)
+                    if (guess.type == Stack.STACK_DECK_FLIP)
                     {
                         ReleaseCards(null);
                     }
                     else
-                    if (quess.type == Stack.STACK_RAW)
+                    if (guess.type == Stack.STACK_RAW)
                     {
                         // An empty tableau pile only accepts a run that starts with a king.
-                        if (quess.GetFirstDR() == null) //empty stack
+                        if (guess.GetFirstDR() == null) //empty stack
                         {
                             if (hand.GetFirstDR().val == Card.CARD_VALUE_KING)
                             {
-                                ReleaseCards(quess);
+                                ReleaseCards(guess);
                             }
                             else
                             {
@@ -800,13 +800,13 @@ public class Board : MonoBehaviour
                             }
                         }
                         else
-                        if (hand.GetFirstDR().val + 1 == quess.GetLastDR().val)
+                        if (hand.GetFirstDR().val + 1 == guess.GetLastDR().val)
                         {
                             // A run is accepted on a pile whose top card is face up, one value
                             // higher and of the other color. An example is a red 6 onto a black 7.
-                            if (hand.GetFirstDR().red != quess.GetLastDR().red && !quess.GetLastDR().flip) //first card color diff with last card of target (raw)
+                            if (hand.GetFirstDR().red != guess.GetLastDR().red && !guess.GetLastDR().flip) //first card color diff with last card of target (raw)
                             {
-                                ReleaseCards(quess);
+                                ReleaseCards(guess);
                             }
                             else
                             {
@@ -819,7 +819,7 @@ public class Board : MonoBehaviour
                         }
                     }
                     else
-                    if (quess.type == Stack.STACK_SUIT)
+                    if (guess.type == Stack.STACK_SUIT)
                     {
                         // Foundations take one card at a time, either an ace on an empty pile or
                         // the next value of the same color.
@@ -828,14 +828,14 @@ public class Board : MonoBehaviour
                             ReleaseCards(null);
                         }
                         else
-                        if (quess.GetLastDR() == null && hand.GetFirstDR().val == Card.CARD_VALUE_ACE)
+                        if (guess.GetLastDR() == null && hand.GetFirstDR().val == Card.CARD_VALUE_ACE)
                         {
-                            ReleaseCards(quess);
+                            ReleaseCards(guess);
                         }
                         else
-                        if (quess.GetLastDR() != null && hand.GetFirstDR().val - 1 == quess.GetLastDR().val && hand.GetFirstDR().color == quess.GetLastDR().color)
+                        if (guess.GetLastDR() != null && hand.GetFirstDR().val - 1 == guess.GetLastDR().val && hand.GetFirstDR().color == guess.GetLastDR().color)
                         {
-                            ReleaseCards(quess);
+                            ReleaseCards(guess);
                         }
                         else
                         {
@@ -902,7 +902,7 @@ public class Board : MonoBehaviour
         Card target_card;
         Stack target_stack;
         Ray ray;
-        Stack quess = null;
+        Stack guess = null;
         ray = Camera.main.ScreenPointToRay(Control.touch);
         RaycastHit[] hitArr = Physics.RaycastAll(ray);
         RaycastHit bestHit = new RaycastHit();
@@ -927,19 +927,19 @@ public class Board : MonoBehaviour
 
             if (target_card)
             {
-                quess = target_card.stack;
+                guess = target_card.stack;
             }
             else
                 if (target_stack)
                 {
-                    quess = target_stack;
+                    guess = target_stack;
                 }
         }
-        if (quess != null)
+        if (guess != null)
         {
-            if (quess.type == Stack.STACK_RAW)
+            if (guess.type == Stack.STACK_RAW)
             {
-                quess.highlight = 0.25f;
+                guess.highlight = 0.25f;
             }
         }
     }

@@ -116,10 +116,10 @@ public class CamController : MonoBehaviour
         }
         // A squared sine gives a smooth start and stop: 0 at timer 0, 0.5 at 0.5, and about 1 at
         // 1.
-        float naizou = Mathf.Sin(offset_timer*3.14f/2f)*Mathf.Sin(offset_timer*3.14f/2f);
-        pos.x = trgpos.x*naizou + prevpos.x*(1-naizou);
-        pos.y = trgpos.y*naizou + prevpos.y*(1-naizou);
-        pos.z = trgpos.z*naizou + prevpos.z*(1-naizou);
+        float ease = Mathf.Sin(offset_timer*3.14f/2f)*Mathf.Sin(offset_timer*3.14f/2f);
+        pos.x = trgpos.x*ease + prevpos.x*(1-ease);
+        pos.y = trgpos.y*ease + prevpos.y*(1-ease);
+        pos.z = trgpos.z*ease + prevpos.z*(1-ease);
         transform.position = pos;
 	}
 }

@@ -231,7 +231,7 @@ public class GooglePlayCenter : MonoBehaviour {
 	/// The name is mapped to an id through the localized table as "@"+name; if no entry exists the
 	/// "@"-prefixed name itself is used. The last parameter is unused.
 	/// </summary>
-	public int GetAchivmentSteps(string name, int aaaaa)
+	public int GetAchivmentSteps(string name, int unused)
 	{
 		if (!isLoggedIn()) return 0;
 		string id = TextManager.instance.GetLoc("@"+name);
@@ -265,7 +265,7 @@ public class GooglePlayCenter : MonoBehaviour {
 	/// Converts an absolute step count to an increment. Example: 7 stored, num 10 gives add 3; num
 	/// at or below the stored value sends nothing and returns 0.
 	/// </summary>
-	public int SetAchivmentStep(string name, int num, int aaaaa)
+	public int SetAchivmentStep(string name, int num, int unused)
 	{
 		if (!isLoggedIn()) return 0;
 		string id = TextManager.instance.GetLoc("@"+name);
@@ -274,7 +274,7 @@ public class GooglePlayCenter : MonoBehaviour {
 		{
 			RevealAchivment(id);
 		}
-		int old = GetAchivmentSteps(name, aaaaa);
+		int old = GetAchivmentSteps(name, unused);
 		Debug.Log("old value: " + old);
 		int add = num - old;
 		if (add > 0)
