@@ -180,7 +180,7 @@ public class Card : MonoBehaviour
         rot += (trgrot - rot) * f;
 		card_t.rotation = defrot ;
         // The angle is turned into radians for RotateAroundLocal, using 3.14 for pi.
-        card_t.RotateAroundLocal(rotZ, (float)(rot / 180.0f * 3.14f));
+        card_t.RotateAroundLocal(rotZ, rot / 180.0f * 3.14f);
         if (bimbam_delay > 0)
         {
             bimbam_delay -= t * 2.5f;

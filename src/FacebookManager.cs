@@ -359,8 +359,6 @@ public class FacebookManager : UnityEngine.MonoBehaviour {
 		});
 	}
 	
-	private static Facebook.FacebookDelegate uj,uk,ul;
-	
 	/// <summary>
 	/// Timer-driven state machine. Each time the countdown passes zero it does one step: init, then
 	/// login, then the queued action, then a refresh. Retries run every 3 s and refreshes every 60

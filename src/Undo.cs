@@ -20,20 +20,18 @@ public class Undo {
 	{
 		this.cards = new List<UndoCard>() ;
 		
-		int index = 0;
 		for (int si=0 ; si< b.allstacks.Count ; si++)
 		{	 
 			Stack s = b.allstacks[si];
 			for (int ci=0 ; ci<s.cardlist.Count  ; ci++)	
 			{
-				Card c = (Card) s.cardlist[ci];
+				Card c = s.cardlist[ci];
 				UndoCard ucard = new UndoCard();
 				ucard.val = c.val;
 				ucard.color = c.color;
 				ucard.flip = c.flip;
 				ucard.stackid = si;
 				cards.Add(ucard);
-				index++;
 		
 			}
 				
@@ -58,8 +56,8 @@ public class Undo {
 		int eqc = 0;
 		for (int i=0 ; i<cards.Count ; i++)
 		{
-			UndoCard uca = (UndoCard) cards[i];
-			UndoCard ucb = (UndoCard) prev.cards[i];
+			UndoCard uca = cards[i];
+			UndoCard ucb = prev.cards[i];
 		
 			// Colour is not compared, and prev must hold at least as many cards as this snapshot.
 			if (uca.stackid == ucb.stackid && uca.flip == ucb.flip && uca.val == ucb.val)
@@ -73,19 +71,18 @@ public class Undo {
 	{
 		for (int i=0 ; i<b.allstacks.Count; i++)
 		{
-			Stack s = (Stack)b.allstacks[i];
+			Stack s = b.allstacks[i];
 			// Every stack is emptied first so that cards are not left in their current piles.
 			s.Reset ();
 		}
 
-		int index = 0;
 		for (int si=0 ; si<cards.Count ; si++)
 		{
-			UndoCard uca = (UndoCard) cards[si];
+			UndoCard uca = cards[si];
 			
 			for (int oi=0 ; oi< b.cardlist.Count ; oi++)
 			{					
-				Card oc = (Card)b.cardlist[oi];
+				Card oc = b.cardlist[oi];
 				// Cards are matched by value and colour only, so a duplicate pair would add every
 				// match each time.
 				if (oc.val == uca.val && oc.color == uca.color)
@@ -93,10 +90,9 @@ public class Undo {
 			
 					// Restore depends on stack order matching the board at capture time, since
 					// stackid is only an index into allstacks.
-					Stack s = (Stack)b.allstacks[uca.stackid];
+					Stack s = b.allstacks[uca.stackid];
 					s.AddUndoCard(oc, uca.flip);
 					
-					index++;
 				
 				}
 			}
