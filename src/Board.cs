@@ -246,14 +246,14 @@ public class Board : MonoBehaviour
     /// </summary>
     private void AwardLaunch(int type)
     {
-        if (type < 6 && awards.activated[type] > 0)
+        if (type < Awards.COMBO_REVERSE && awards.activated[type] > 0)
         {
             return;
         }
         Debug.Log("Launch award: "+type);
         
         awards.StartAward(this, type);
-        if (type <= 5)
+        if (type <= Awards.AWARD_SPEEDROT)
         {
             score += awards.award_scores[type];
         }
@@ -269,11 +269,11 @@ public class Board : MonoBehaviour
             awards.combo_flipup_cnt = 6;
         }
 
-        if (type == 7)
+        if (type == Awards.COMBO_DECKFLIP)
         {
             score += awards.award_scores[type] * (awards.combo_putdown_cnt - 1);
         }
-        if (type == 6)
+        if (type == Awards.COMBO_REVERSE)
         {
             score += awards.award_scores[type] * (awards.combo_flipup_cnt - 1);
         }
@@ -298,7 +298,7 @@ public class Board : MonoBehaviour
             awards.combo_flipup_cnt += 1;
             if (awards.combo_flipup_cnt > 1)
             {
-                AwardLaunch(6);
+                AwardLaunch(Awards.COMBO_REVERSE);
             }
         }
         if ((op & COMBO_DECK) == COMBO_DECK)
@@ -306,7 +306,7 @@ public class Board : MonoBehaviour
             awards.combo_putdown_cnt += 1;
             if (awards.combo_putdown_cnt > 1)
             {
-                AwardLaunch(7);
+                AwardLaunch(Awards.COMBO_DECKFLIP);
             }
         }
     }
@@ -635,7 +635,7 @@ public class Board : MonoBehaviour
                     for (int i = 0; suitstacks.Count > i; i++)
                     {
                         Card last = suitstacks[i].GetLastDR();
-                        if ((c.val == 1 && last == null) || (last != null && c.val == last.val + 1 && last.color == c.color))
+                        if ((c.val == Card.CARD_VALUE_ACE && last == null) || (last != null && c.val == last.val + 1 && last.color == c.color))
                         {
                             place_found = true;
                             speedrot_cnt = 0;
@@ -701,7 +701,7 @@ public class Board : MonoBehaviour
                     Debug.Log("Speed rotation cnt: " + speedrot_cnt);
                     if (speedrot_cnt >= 5)
                     {
-                        AwardLaunch(5);
+                        AwardLaunch(Awards.AWARD_SPEEDROT);
                     }
                     StartCoroutine(ShowCardScore(SCORE_PUT_RAW, target, SCORE_PUT_RAW_WAIT));
                 }
@@ -1326,7 +1326,7 @@ public class Board : MonoBehaviour
                     for (int j = 0; j < suitstacks.Count; j++)
                     {
                         Card last2 = suitstacks[j].GetLastDR();
-                        if ((last2 && last2.color == last.color && last2.val + 1 == last.val) || (last2 == null && last.val == 1))
+                        if ((last2 && last2.color == last.color && last2.val + 1 == last.val) || (last2 == null && last.val == Card.CARD_VALUE_ACE))
                         {
                             last.BimBam();
                             hint_on = true;
@@ -1356,7 +1356,7 @@ public class Board : MonoBehaviour
                                 }
                             }
                             else 
-                            if (last2 == null && last.val == 13 && j!=0)
+                            if (last2 == null && last.val == Card.CARD_VALUE_KING && j!=0)
                             {
                                 succ_found = true;
                                 k = 99;
@@ -1389,7 +1389,7 @@ public class Board : MonoBehaviour
                         }
                     }
                     else
-                        if (last2 == null && last.val == 13)
+                        if (last2 == null && last.val == Card.CARD_VALUE_KING)
                         {
                             last.BimBam();
                             hint_on = true;
@@ -1398,7 +1398,7 @@ public class Board : MonoBehaviour
                 for (int j = 0; j < suitstacks.Count; j++)
                 {
                     Card last2 = suitstacks[j].GetLastDR();
-                    if ((last2 && last2.color == last.color && last2.val + 1 == last.val) || (last2 == null && last.val == 1))
+                    if ((last2 && last2.color == last.color && last2.val + 1 == last.val) || (last2 == null && last.val == Card.CARD_VALUE_ACE))
                     {
                         last.BimBam();
                         hint_on = true;
@@ -1449,7 +1449,7 @@ public class Board : MonoBehaviour
         }
         if (n == 4 && awards.ace_timer<5*60)
         {
-            AwardLaunch(4);
+            AwardLaunch(Awards.AWARD_ACE);
         }
         for (int i = 0; i < rawstacks.Count; i++)
         {

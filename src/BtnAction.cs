@@ -31,7 +31,7 @@ public class BtnAction : MonoBehaviour {
             case "giveup":
                 // Giving up only moves the board from state 3 to 4; in any other state it just
                 // closes the menu and unpauses.
-                if(board.state == 3) board.state = 4;
+                if(board.state == Board.GS_GAME) board.state = Board.GS_PUTUP;
                 if( closeshown ) closebtn.Push();
                 board.pause = false ;
                 break;

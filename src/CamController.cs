@@ -55,7 +55,7 @@ public class CamController : MonoBehaviour
 	void Update()
 	{
 		switch(board.state){
-		case 0 :
+		case Board.GS_INTRO :
 		delay -= Time.deltaTime ;
 			if( delay < 0 ) {
 				animation.Stop();
@@ -68,7 +68,7 @@ public class CamController : MonoBehaviour
 				if( animidx == intro.GetLength(0) ) animidx = 0 ;
 			}
 			break;
-		case 1 :
+		case Board.GS_INIT :
 			// State 1 plays the starter clip and snaps the camera back to its starting pose every
 			// frame.
 			animation.Stop();

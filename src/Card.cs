@@ -231,9 +231,9 @@ public class Card : MonoBehaviour
 
         if (doubleclick <= 0)
         {
-            // When a card's whole-number x changes outside stack type 1, the board delay drops to
+            // When a card's whole-number x changes outside the waste pile, the board delay drops to
             // 0.1 seconds.
-            if ((int)card_t.localPosition.x * 8 != (int)pos.x * 8 && stack.type!=1)
+            if ((int)card_t.localPosition.x * 8 != (int)pos.x * 8 && stack.type!=Stack.STACK_DECK_FLIP)
             {
                 board.delaytime = 0.1f;
             }

@@ -236,7 +236,7 @@ public class Congratulations : MonoBehaviour
             case 5:
                 // Award slots map to bits: 2 to 4, 3 to 8, 1 to 2, 0 to 1, 5 to 32, 4 to 16.
                 // Awards shown include those won before.
-                if( award.activated[2] > 0 || (prev_award & 4) > 0 )
+                if( award.activated[Awards.AWARD_KING_3] > 0 || (prev_award & 4) > 0 )
                 {
                     btn_king1.Push();
                     clock = award_time_distance;
@@ -248,7 +248,7 @@ public class Congratulations : MonoBehaviour
                 }
                 break;
             case 6:
-                if( award.activated[3] > 0 || (prev_award & 8) > 0 )
+                if( award.activated[Awards.AWARD_KING_4] > 0 || (prev_award & 8) > 0 )
                 {
                     btn_king2.Push();
                     clock = award_time_distance;
@@ -258,7 +258,7 @@ public class Congratulations : MonoBehaviour
                 }
                 break;
             case 7:
-                if( award.activated[1] > 0 || (prev_award & 2) > 0 )
+                if( award.activated[Awards.AWARD_KING_2] > 0 || (prev_award & 2) > 0 )
                 {
                     btn_king3.Push();
                     clock = award_time_distance;
@@ -268,7 +268,7 @@ public class Congratulations : MonoBehaviour
                 }
                 break;
             case 8:
-                if( award.activated[0] > 0 || (prev_award & 1) > 0 )
+                if( award.activated[Awards.AWARD_KING_1] > 0 || (prev_award & 1) > 0 )
                 {
                     btn_king4.Push();
                     clock = award_time_distance;
@@ -278,7 +278,7 @@ public class Congratulations : MonoBehaviour
                 }
                 break;
             case 9:
-                if( award.activated[5] > 0 || (prev_award & 32) > 0 )
+                if( award.activated[Awards.AWARD_SPEEDROT] > 0 || (prev_award & 32) > 0 )
                 {
                     btn_speed.Push();
                     clock = award_time_distance;
@@ -288,7 +288,7 @@ public class Congratulations : MonoBehaviour
                 }
                 break;
             case 10:
-                if( award.activated[4] > 0 || (prev_award & 16) > 0 )
+                if( award.activated[Awards.AWARD_ACE] > 0 || (prev_award & 16) > 0 )
                 {
                     btn_ace.Push();
                     clock = award_time_distance;
@@ -353,7 +353,7 @@ public class Congratulations : MonoBehaviour
                     }
                     break;
                 case 5:
-                    if( award.activated[2] > 0 || (cur_award & 4) > 0 )
+                    if( award.activated[Awards.AWARD_KING_3] > 0 || (cur_award & 4) > 0 )
                     {
                         stat.Add("AWARD_KING_3", true);
                         cur_award |= 4;
@@ -364,7 +364,7 @@ public class Congratulations : MonoBehaviour
                     }
                     break;
                 case 6:
-                    if( award.activated[3] > 0 || (cur_award & 8) > 0 )
+                    if( award.activated[Awards.AWARD_KING_4] > 0 || (cur_award & 8) > 0 )
                     {
                         stat.Add("AWARD_KING_4", true);
                         cur_award |= 8;
@@ -375,7 +375,7 @@ public class Congratulations : MonoBehaviour
                     }
                     break;
                 case 7:
-                    if( award.activated[1] > 0 || (cur_award & 2) > 0 )
+                    if( award.activated[Awards.AWARD_KING_2] > 0 || (cur_award & 2) > 0 )
                     {
                         stat.Add("AWARD_KING_2", true);
                         cur_award |= 2;
@@ -386,7 +386,7 @@ public class Congratulations : MonoBehaviour
                     }
                     break;
                 case 8:
-                    if( award.activated[0] > 0 || (cur_award & 1) > 0 )
+                    if( award.activated[Awards.AWARD_KING_1] > 0 || (cur_award & 1) > 0 )
                     {
                         stat.Add("AWARD_KING_1", true);
                         cur_award |= 1;
@@ -397,7 +397,7 @@ public class Congratulations : MonoBehaviour
                     }
                     break;
                 case 9:
-                    if( award.activated[5] > 0 || (cur_award & 32) > 0 )
+                    if( award.activated[Awards.AWARD_SPEEDROT] > 0 || (cur_award & 32) > 0 )
                     {
                         stat.Add("AWARD_SPEEDROT", true);
                         cur_award |= 32;
@@ -408,7 +408,7 @@ public class Congratulations : MonoBehaviour
                     }
                     break;
                 case 10:
-                    if( award.activated[4] > 0 || (cur_award & 16) > 0 )
+                    if( award.activated[Awards.AWARD_ACE] > 0 || (cur_award & 16) > 0 )
                     {
                         stat.Add("AWARD_ACE", true);
                         cur_award |= 16;

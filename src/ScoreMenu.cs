@@ -11,7 +11,7 @@ public class ScoreMenu : MonoBehaviour {
 	public GameObject[] hide_freeplay;
 	
 	private void Update () {
-		if (Board.instance.state == 2 ) {
+		if (Board.instance.state == Board.GS_SHARE ) {
 			if (btn_facebookshare_off.activeSelf) {
 				btn_facebookshare_off.SetActive (false);
 			}
@@ -20,7 +20,7 @@ public class ScoreMenu : MonoBehaviour {
 			}
 		}
 		// Back press leaves to the menu only after Congratulations.state passes 2.
-		if (Board.instance.state == 5 && 
+		if (Board.instance.state == Board.GS_CONGRAT && 
 				Control.back_press && 
 				Congratulations.instance.state > 2) {
 			Button1 ();

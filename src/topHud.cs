@@ -142,14 +142,14 @@ public class topHud : MonoBehaviour {
 		// Back press pauses only during play (state 3) and when not already paused.
 		if (!Board.instance.pause)
 			if (Control.back_press)
-				if (Board.instance.state == 3)
+				if (Board.instance.state == Board.GS_GAME)
 					btn_Pause.Push();
 		
 		// Show/hide runs only on a change of state, pause or fade, not every frame.
 		if ((prevstate != Board.instance.state) || (Board.instance.pause != prevpause) || (Loading.fading != prevfading))
 		{
 			// State 3 is treated as playing; the bar stays hidden during fades.
-			if ((Board.instance.state == 3) && hided && !Board.instance.pause && !Loading.fading)
+			if ((Board.instance.state == Board.GS_GAME) && hided && !Board.instance.pause && !Loading.fading)
 			{
 				gui_root.SetActive(true);
 				ShowTopHud();
