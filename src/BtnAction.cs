@@ -84,7 +84,7 @@ public class BtnAction : MonoBehaviour {
                     UnityAd.instance.ShowAdSimple();
                 }
 
-                if( SaveGame.GetGameMode() == 0 )
+                if( SaveGame.GetGameMode() == Board.GAME_MODE_CAMPAIGN )
                 {
                     int idx = SaveGame.GetCampaignLevelIdx() + 1 ;
                     // Campaign levels run up to index 16; past that the player goes to the map
@@ -111,9 +111,9 @@ public class BtnAction : MonoBehaviour {
 
                         Loading.LoadScene_static( "map_screen" ) ;
                     }
-                } else if( SaveGame.GetGameMode() == 1 ) {
+                } else if( SaveGame.GetGameMode() == Board.GAME_MODE_NOLIMIT ) {
                     Loading.LoadScene_static(Application.loadedLevelName);              
-                } else if( SaveGame.GetGameMode() == 2 ) {
+                } else if( SaveGame.GetGameMode() == Board.GAME_MODE_FREEPLAY ) {
                     Loading.LoadScene_static("menu");
                 }
                 break;

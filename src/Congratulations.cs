@@ -197,7 +197,7 @@ public class Congratulations : MonoBehaviour
         
         // Earlier awards count only in campaign mode (mode 0); other modes start from no awards.
         int prev_award = PlayerPrefs.GetInt( save_prefix + "_awards", 0 );
-        if( SaveGame.GetGameMode() != 0 ) prev_award = 0 ;
+        if( SaveGame.GetGameMode() != Board.GAME_MODE_CAMPAIGN ) prev_award = 0 ;
 
         switch (state)
         {
@@ -318,7 +318,7 @@ public class Congratulations : MonoBehaviour
         Awards award = topHud.instance.GetComponent<Awards>();
 
         int cur_award = PlayerPrefs.GetInt( save_prefix + "_awards", 0 );
-        if( SaveGame.GetGameMode() != 0 ) cur_award = 0 ;
+        if( SaveGame.GetGameMode() != Board.GAME_MODE_CAMPAIGN ) cur_award = 0 ;
         // The loop follows the same case numbers as Step so both stay in the same order.
         for( int i = 0; i < 20; i++ ) {
             switch (i)

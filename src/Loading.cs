@@ -50,7 +50,7 @@ public class Loading : MonoBehaviour {
                 {
                     if (Application.loadedLevelName.Contains("game_screen") == false)
                     {
-                        if ((SaveGame.GetGameMode() == 0) && target_scene.Contains("game_screen"))
+                        if ((SaveGame.GetGameMode() == Board.GAME_MODE_CAMPAIGN) && target_scene.Contains("game_screen"))
                         {
                             // In campaign mode the game scene name is stored with "adventures" in
                             // place of "game_screen", so the way back leads to that scene instead

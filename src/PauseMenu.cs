@@ -14,17 +14,17 @@ public class PauseMenu : MonoBehaviour {
 	/// </summary>
 	public void Button1() {	// RESTART/GIVEUP/RESTART
 		switch(SaveGame.GetGameMode()) {
-			case 0: BtnAction.instance.pausebuttons("restart"); break;
-			case 1: BtnAction.instance.pausebuttons("giveup"); break;
-			case 2: BtnAction.instance.pausebuttons("restart"); break;
+			case Board.GAME_MODE_CAMPAIGN: BtnAction.instance.pausebuttons("restart"); break;
+			case Board.GAME_MODE_NOLIMIT: BtnAction.instance.pausebuttons("giveup"); break;
+			case Board.GAME_MODE_FREEPLAY: BtnAction.instance.pausebuttons("restart"); break;
 		}
 	}
 
 	public void Button2() {	// RESET OF RESET AND CLOSED GAME
 		switch(SaveGame.GetGameMode()) {
-			case 0: BtnAction.instance.pausebuttons("backmenu"); break;
-			case 1: BtnAction.instance.pausebuttons("backmenu"); break;
-			case 2: BtnAction.instance.pausebuttons("newdeal"); break;
+			case Board.GAME_MODE_CAMPAIGN: BtnAction.instance.pausebuttons("backmenu"); break;
+			case Board.GAME_MODE_NOLIMIT: BtnAction.instance.pausebuttons("backmenu"); break;
+			case Board.GAME_MODE_FREEPLAY: BtnAction.instance.pausebuttons("newdeal"); break;
 		}
 	}
 
@@ -33,9 +33,9 @@ public class PauseMenu : MonoBehaviour {
 	/// </summary>
 	public void Button3() {
 		switch(SaveGame.GetGameMode()) {
-			case 0: break;
-			case 1: break;
-			case 2: BtnAction.instance.pausebuttons("backmenu"); break;
+			case Board.GAME_MODE_CAMPAIGN: break;
+			case Board.GAME_MODE_NOLIMIT: break;
+			case Board.GAME_MODE_FREEPLAY: BtnAction.instance.pausebuttons("backmenu"); break;
 		}
 	}
 
@@ -53,15 +53,15 @@ public class PauseMenu : MonoBehaviour {
 		// Mode 0 hides hide_campaign, 1 hide_nolimit, 2 hide_freeplay; every entry of the chosen
 		// array must be set.
 		switch(SaveGame.GetGameMode()) {
-			case 0:
+			case Board.GAME_MODE_CAMPAIGN:
 				foreach(GameObject go in hide_campaign)
 					go.SetActive(false);
 				break;
-			case 1:
+			case Board.GAME_MODE_NOLIMIT:
 				foreach(GameObject go in hide_nolimit)
 					go.SetActive(false);
 				break;
-			case 2:
+			case Board.GAME_MODE_FREEPLAY:
 				foreach(GameObject go in hide_freeplay)
 					go.SetActive(false);
 				break;

@@ -53,9 +53,9 @@ public class PlayMenu : MonoBehaviour {
             {
                 // Mode 0 is campaign and goes to the map; modes 1 and 2 start in a random unlocked
                 // world.
-                case 0:      Loading.LoadScene_static("map_screen");  break;
-                case 1:      Loading.LoadScene_static(GetUnlockedWorld());  break;
-                case 2:      Loading.LoadScene_static(GetUnlockedWorld());  break;
+                case Board.GAME_MODE_CAMPAIGN:      Loading.LoadScene_static("map_screen");  break;
+                case Board.GAME_MODE_NOLIMIT:      Loading.LoadScene_static(GetUnlockedWorld());  break;
+                case Board.GAME_MODE_FREEPLAY:      Loading.LoadScene_static(GetUnlockedWorld());  break;
             }
         }
     }
@@ -64,9 +64,9 @@ public class PlayMenu : MonoBehaviour {
     public void TryToStartGame(string gamemode)
     {
         int new_gamemode =0;
-        if (gamemode == "campaign") new_gamemode = 0;
-        if (gamemode == "nolimit") new_gamemode = 1;
-        if (gamemode == "freeplay") new_gamemode = 2;
+        if (gamemode == "campaign") new_gamemode = Board.GAME_MODE_CAMPAIGN;
+        if (gamemode == "nolimit") new_gamemode = Board.GAME_MODE_NOLIMIT;
+        if (gamemode == "freeplay") new_gamemode = Board.GAME_MODE_FREEPLAY;
 
         SaveGame.SetGameMode(new_gamemode);
        

@@ -50,13 +50,13 @@ public class ScoreMenu : MonoBehaviour {
 
 	public void Button1 () {
 		switch (SaveGame.GetGameMode()){
-			case 0:
+			case Board.GAME_MODE_CAMPAIGN:
 				BtnAction.instance.pausebuttons ("backmenu");
 				break;
-			case 1:
+			case Board.GAME_MODE_NOLIMIT:
 				BtnAction.instance.pausebuttons ("backmenu");
 				break;
-			case 2:
+			case Board.GAME_MODE_FREEPLAY:
 				BtnAction.instance.pausebuttons ("backmenu");
 				break;
 		}
@@ -64,13 +64,13 @@ public class ScoreMenu : MonoBehaviour {
 
 	public void Button2 () {
 		switch (SaveGame.GetGameMode()) {
-		case 0:
+		case Board.GAME_MODE_CAMPAIGN:
 			BtnAction.instance.pausebuttons("restart");
 			break;
-		case 1:
+		case Board.GAME_MODE_NOLIMIT:
 			// Mode 1 has no restart.
 			break;
-		case 2:
+		case Board.GAME_MODE_FREEPLAY:
 			BtnAction.instance.pausebuttons("restart");
 			break;
 		}
@@ -78,13 +78,13 @@ public class ScoreMenu : MonoBehaviour {
 
 	public void Button3 () {
 		switch (SaveGame.GetGameMode()){
-		case 0:
+		case Board.GAME_MODE_CAMPAIGN:
 			BtnAction.instance.pausebuttons("nextlevel");
 			break;
-		case 1:
+		case Board.GAME_MODE_NOLIMIT:
 			BtnAction.instance.pausebuttons("nextlevel");
 			break;
-		case 2:
+		case Board.GAME_MODE_FREEPLAY:
 			BtnAction.instance.pausebuttons("newdeal");
 			break;
 		}
@@ -94,17 +94,17 @@ public class ScoreMenu : MonoBehaviour {
 	void Start () {
 		// Other mode values hide nothing.
 		switch (SaveGame.GetGameMode()) {
-		case 0:
+		case Board.GAME_MODE_CAMPAIGN:
 			for (int i = 0; i < hide_campaign.Length; i++) {
 				hide_campaign[i].SetActive(false);
 			}
 			break;
-		case 1:
+		case Board.GAME_MODE_NOLIMIT:
 			for (int i = 0; i < hide_nolimit.Length; i++) {
 				hide_nolimit[i].SetActive(false);
 			}
 			break;
-		case 2:
+		case Board.GAME_MODE_FREEPLAY:
 			for (int i = 0; i < hide_freeplay.Length; i++) {
 				hide_freeplay[i].SetActive(false);
 			}
