@@ -128,26 +128,26 @@ public class TextManager : MonoBehaviour {
     	{
     		// "@key/N" gives N as the text length the layout was sized for; without it the raw tag
     		// length is used.
-    		string [] cc = t.text.Split('/');
+    		string [] parts = t.text.Split('/');
     		float size = t.text.Length;
-    		if (cc.Length > 1)
+    		if (parts.Length > 1)
     		{
-    			size = int.Parse(cc[1]);
+    			size = int.Parse(parts[1]);
     		}
-    		string ll = GetLoc(cc[0]);
+    		string localized = GetLoc(parts[0]);
     		
     		
     		if (autoinit_mode)
    			{
     			// Only during Awake: text longer than N shrinks characterSize by N/length, e.g. N
     			// 10 and 20 chars halves it; shorter text never grows.
-    			float w = size / ll.Length;
+    			float w = size / localized.Length;
     			if (w > 1.0f) w = 1.0f;
 	   			t.characterSize *= w;
    			}
 	   		
 	   	
-	   		t.text = ll;
+	   		t.text = localized;
     	}
     	for (int i=0;i < root.childCount;i++)
     		Localize(root.GetChild(i));
